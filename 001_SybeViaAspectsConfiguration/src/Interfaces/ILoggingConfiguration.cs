@@ -1,0 +1,10 @@
+namespace SybeVia.Aspects.Configuration.Interfaces
+{
+    /// <summary>
+    /// Logging switch; false when unset.
+    /// </summary>
+    public interface ILoggingConfiguration : IConfigurationBase
+    {
+        bool LoggingEnabled { get; }
+    }
+}
