@@ -3,6 +3,7 @@ using SybeVia.Aspects.Configuration;
 using SybeVia.Aspects.Configuration.Interfaces;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
 using Microsoft.Practices.EnterpriseLibrary.Logging.TraceListeners;
+using LoggingConfiguration = Microsoft.Practices.EnterpriseLibrary.Logging.LoggingConfiguration;
 
 namespace SybeVia.Aspects.Logging
 {

@@ -43,13 +43,13 @@ namespace SybeVia.Aspects.Licensing.Managers
             var deDupeExpress = Product.AddProduct(ProductType.DedupeExpress, "Dedupe Express", ProductLicenceType.All, ProductLicenceType.Match);
 
             /* Address Validation Express */
-            var addressValidationExpress = Product.AddProduct(ProductType.AddressExpress, "Address", ProductLicenceType.All, ProductLicenceType.Match, ProductLicenceType.MatchConsumerCredit);
+            var addressValidationExpress = Product.AddProduct(ProductType.Address, "Address", ProductLicenceType.All, ProductLicenceType.Match, ProductLicenceType.MatchConsumerCredit);
 
             /* DeDupe for Excel */
             var deDupeForExcel = Product.AddProduct(ProductType.DedupeForExcel, "Dedupe for Excel", ProductLicenceType.None, ProductLicenceType.ToolkitLite);
 
             /* DQComponents */
-            var dqComponents = Product.AddProduct(ProductType.DqComponents, "DQ Components", ProductLicenceType.All, ProductLicenceType.MatchConsumerCredit);
+            var dqComponents = Product.AddProduct(ProductType.DQComponents, "DQ Components", ProductLicenceType.All, ProductLicenceType.MatchConsumerCredit);
             dqComponents.AddFeature("DQ Pattern", 'P');
             dqComponents.AddFeature("DQ Validation", 'V');
             dqComponents.AddFeature("DQ Fonetix", 'F');

@@ -9,6 +9,11 @@ namespace SybeVia.Aspects.Licensing.Contracts.Enumerations
         Trial = 'B',
         Evaluation = 'E',
         Foundation = 'F',
-        Developer = 'D'
+        Developer = 'D',
+        All = 'L',
+        None = 'N',
+        Match = 'M',
+        MatchConsumerCredit = 'C',
+        ToolkitLite = 'K'
     }
 }

@@ -377,7 +377,7 @@ namespace SybeVia.LicenceManager.Services.Classes
         {
             Guard.AssertNotNullOrEmpty(searchPath, "searchPath");
 
-            if (!searchPath.EndsWith("\\"))
+            if (!searchPath.EndsWith("\\") && !searchPath.EndsWith("/"))
             {
                 searchPath = searchPath + "\\";
             }

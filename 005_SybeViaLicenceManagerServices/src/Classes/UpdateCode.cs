@@ -13,7 +13,7 @@ namespace SybeVia.LicenceManager.Services.Classes
         public UpdateCode(string updateCode)
         {
             this.ProductUpdates = new List<ProductUpdate>();
-            this._updateCode = LicenceCryptography.Operation(updateCode, 2, CryptographyOperation.DeCrypt);
+            this._updateCode = LicenceCryptography.Operation(updateCode, 2, CryptographyOperation.Decrypt);
 
             if (this._updateCode.EndsWith("T"))
             {

@@ -78,8 +78,9 @@ namespace SybeVia.LicenceManager.Services.Forms
             Visible = false;
             ShowInTaskbar = false;
             // Created in OnLoad rather than the constructor, so OnShow relies on the form having
-            // loaded before the tray menu is used.
-            licenceControl = new LicenceControl(this);
+            // loaded before the tray menu is used. Mono raises Load again when ShowInTaskbar
+            // recreates the handle, and a second control would listen on the same port.
+            licenceControl = licenceControl ?? new LicenceControl(this);
             base.OnLoad(e);
         }
         #endregion OnLoad() method

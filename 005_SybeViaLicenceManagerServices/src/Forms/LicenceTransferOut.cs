@@ -107,7 +107,7 @@ namespace SybeVia.LicenceManager.Services.Forms
 
                 // The label shows only the encrypted form. The plain text is kept in _transferCode
                 // for the auth code.
-                updateCodeLabel.Text = LicenceCryptography.Operation(_transferCode, 2, CryptographyOperation.Encryption);
+                updateCodeLabel.Text = LicenceCryptography.Operation(_transferCode, 2, CryptographyOperation.Encrypt);
             }
             else
             {

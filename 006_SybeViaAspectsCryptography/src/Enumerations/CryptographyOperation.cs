@@ -1,0 +1,8 @@
+namespace SybeVia.Aspects.Cryptography.Enumerations
+{
+    public enum CryptographyOperation
+    {
+        Encrypt,
+        Decrypt
+    }
+}
