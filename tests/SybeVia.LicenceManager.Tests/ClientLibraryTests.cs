@@ -98,23 +98,25 @@ namespace SybeVia.LicenceManager.Tests
             {
                 WaitUntilListening(2174);
 
+                // The evaluation licence allows one user: the client whose request adds it holds that
+                // user, and a refused client's disconnect frees nothing.
+                using (var a = new TcpClient("127.0.0.1", 2174))
+                using (var b = new TcpClient("127.0.0.1", 2174))
+                {
+                    Assert.Equal("TDVALID999", Request(a.GetStream(), null));
+                    Assert.Equal("TDLICOK", Request(a.GetStream(), "C2"));
+                    Assert.Equal("TDV0", Request(a.GetStream(), "M"));
+                    Assert.Equal("TDVALID999", Request(b.GetStream(), null));
+                    Assert.Equal("TDTOOMANY", Request(b.GetStream(), "C2"));
+                    Assert.Equal("TDTOOMANY", new LicenceValidator().Validate(ProductType.Toolkit).ResponseCode);
+                    Assert.Equal("TDTOOMANY", new LicenceValidator().Validate(ProductType.Toolkit).ResponseCode);
+                }
+
                 var toolkit = new LicenceValidator().Validate(ProductType.Toolkit);
                 Assert.Equal("TDLICOK", toolkit.ResponseCode);
                 Assert.Equal(new[] { "Tools", "Batch Engine" }, toolkit.Features.Select(f => f.Name));
                 Assert.Equal("TDBADPROD", new LicenceValidator().Validate(ProductType.DedupeForExcel).ResponseCode);
                 Assert.True(File.Exists(Path.Combine(folder, "SDLF.SYS")));
-
-                // The evaluation licence allows one user: a client that stays logged in holds it.
-                using (var client = new TcpClient("127.0.0.1", 2174))
-                {
-                    var stream = client.GetStream();
-                    Assert.Equal("TDVALID999", Request(stream, null));
-                    Assert.Equal("TDLICOK", Request(stream, "C2"));
-                    Assert.Equal("TDV0", Request(stream, "M"));
-                    Assert.Equal("TDTOOMANY", new LicenceValidator().Validate(ProductType.Toolkit).ResponseCode);
-                }
-
-                Assert.Equal("TDLICOK", new LicenceValidator().Validate(ProductType.Toolkit).ResponseCode);
             }
             finally
             {

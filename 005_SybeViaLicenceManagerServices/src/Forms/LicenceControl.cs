@@ -152,7 +152,7 @@ namespace SybeVia.LicenceManager.Services.Forms
       private void DisconnectClient(int clientNumber)
       {
          var clientSession = (ClientSession)this.sessionList[clientNumber - 1];
-         int productCode = clientSession.ProductCode;
+         int productCode = clientSession.CountedProductCode;
 
          this.licenceFile.DecrementUserCount(productCode);
          this.DisplayLicenceDetails();
@@ -426,21 +426,18 @@ namespace SybeVia.LicenceManager.Services.Forms
                   session.ProductCode = productCode;
                   response = this.licenceFile.ValidateLicence(productCode);
 
-                  switch (response)
+                  if (response == "TDNOTFOUND")
                   {
-                     case "TDNOTFOUND":
-                     {
-                        this.licenceFile.AddEvaluationLicence(productCode);
-                        this.DisplayLicenceDetails();
-                        response = this.licenceFile.ValidateLicence(productCode);
-                     }
+                     this.licenceFile.AddEvaluationLicence(productCode);
+                     this.DisplayLicenceDetails();
+                     response = this.licenceFile.ValidateLicence(productCode);
+                  }
 
-                        break;
-
-                     case "TDLICOK":
-                        this.licenceFile.IncrementUserCount(productCode);
-                        this.DisplayLicenceDetails();
-                        break;
+                  if (response == "TDLICOK")
+                  {
+                     this.licenceFile.IncrementUserCount(productCode);
+                     session.CountedProductCode = productCode;
+                     this.DisplayLicenceDetails();
                   }
                }
 

@@ -16,6 +16,12 @@ namespace SybeVia.LicenceManager.Services.Structures
             set;
         }
 
+        public int CountedProductCode
+        {
+            get;
+            set;
+        }
+
         public bool InTransaction
         {
             get;
