@@ -83,6 +83,9 @@ namespace SybeVia.LicenceManager.Tests
         {
             var keys = new[] { Keys.D, Keys.Q, Keys.D, Keys.Q, Keys.Space, Keys.Space, Keys.Space };
             Assert.Equal(new[] { false, false, false, false, false, false, true }, keys.Select(KonamiSequence.IsCompletedBy));
+            // A stray first key mid-sequence restarts the attempt, so the whole sequence typed next completes it.
+            Assert.Equal(new[] { false, false, false, false, false }, keys.Take(4).Concat(new[] { Keys.D }).Select(KonamiSequence.IsCompletedBy));
+            Assert.Equal(new[] { false, false, false, false, false, false, true }, keys.Select(KonamiSequence.IsCompletedBy));
 
             var manager = TestSupport.NewManager();
             using (var debugInfo = new DebugInfo(manager))

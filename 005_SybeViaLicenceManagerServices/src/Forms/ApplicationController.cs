@@ -99,6 +99,13 @@ namespace SybeVia.LicenceManager.Services.Forms
         #region Dispose() method
         protected override void Dispose(bool disposing)
         {
+            // The icon and menu are not components of the form, so they are released here, or the
+            // icon would stay in the notification area after Exit.
+            if (disposing)
+            {
+                TrayIcon.Dispose();
+                TrayMenu.Dispose();
+            }
             base.Dispose(disposing);
         }
         #endregion Dispose() method

@@ -45,7 +45,7 @@ namespace SybeVia.LicenceManager.Services.Utilities
             }
             else if ( key == Code[ 0 ] )
             {
-                offset = 2;
+                offset = 1;
             }
 
             // True only on the key that completes all seven entries.
