@@ -22,7 +22,7 @@ namespace SybeVia.LicenceManager.Services.Forms
    {
       private readonly ApplicationController controllerInstance;
 
-      private readonly LicenceFileManager licenceFile;
+      private readonly LicenceFileManager licenceFileManager;
       private readonly int port;
       private readonly ArrayList sessionList = ArrayList.Synchronized(new ArrayList());
       private int clientCount;
@@ -65,9 +65,9 @@ namespace SybeVia.LicenceManager.Services.Forms
 
          try
          {
-            this.licenceFile = new LicenceFileManager();
+            this.licenceFileManager = new LicenceFileManager();
 
-            if (!this.licenceFile.IsValid)
+            if (!this.licenceFileManager.IsValid)
             {
                this.StopListening();
                this.UpdateLicencesTextBox("No valid and accessible licences could be found. Please contact your system administrator.", true);
@@ -125,7 +125,7 @@ namespace SybeVia.LicenceManager.Services.Forms
 
                if (value)
                {
-                  this.controllerInstance.TrayIcon.Icon = this.licenceFile.LicenceFiles.Count > 1 ? Resources.OnlineWarning : Resources.Online;
+                  this.controllerInstance.TrayIcon.Icon = this.licenceFileManager.LicenceFiles.Count > 1 ? Resources.OnlineWarning : Resources.Online;
                   this.controllerInstance.TrayIcon.Text = "SybeVia Licence Manager - Online";
 
                   this.DisplayLicenceDetails();
@@ -135,7 +135,7 @@ namespace SybeVia.LicenceManager.Services.Forms
                {
                   this.StopListening();
 
-                  this.controllerInstance.TrayIcon.Icon = this.licenceFile.LicenceFiles.Count > 1 ? Resources.OfflineWarning : Resources.Offline;
+                  this.controllerInstance.TrayIcon.Icon = this.licenceFileManager.LicenceFiles.Count > 1 ? Resources.OfflineWarning : Resources.Offline;
                   this.controllerInstance.TrayIcon.Text = "SybeVia Licence Manager - Offline";
                }
             }
@@ -154,7 +154,7 @@ namespace SybeVia.LicenceManager.Services.Forms
          var clientSession = (ClientSession)this.sessionList[clientNumber - 1];
          int productCode = clientSession.CountedProductCode;
 
-         this.licenceFile.DecrementUserCount(productCode);
+         this.licenceFileManager.DecrementUserCount(productCode);
          this.DisplayLicenceDetails();
 
          if (clientSession.WorkerSocket != null)
@@ -200,7 +200,7 @@ namespace SybeVia.LicenceManager.Services.Forms
       {
          if (KonamiSequence.IsCompletedBy(e.KeyCode))
          {
-            new DebugInfo(this.licenceFile).ShowDialog();
+            new DebugInfo(this.licenceFileManager).ShowDialog();
          }
 
          e.Handled = true;
@@ -209,7 +209,7 @@ namespace SybeVia.LicenceManager.Services.Forms
       private void LicenceControlLoad(object sender, EventArgs e)
       {
          this.LoadResourceStrings();
-         this.IsListening = this.licenceFile != null && this.licenceFile.IsValid;
+         this.IsListening = this.licenceFileManager != null && this.licenceFileManager.IsValid;
 
          this.SetFeatureToAllControls(this.Controls);
       }
@@ -237,19 +237,19 @@ namespace SybeVia.LicenceManager.Services.Forms
 
       private void LicenceExamineMenuClick(object sender, EventArgs e)
       {
-         var form = new LicenceExamine(this.licenceFile) { Owner = this, ShowInTaskbar = false };
+         var form = new LicenceExamine(this.licenceFileManager) { Owner = this, ShowInTaskbar = false };
          form.ShowDialog();
       }
 
       private void LicenceTransferMenuClick(object sender, EventArgs e)
       {
-         var form = new LicenceTransferOut(this.licenceFile) { Owner = this, ShowInTaskbar = false };
+         var form = new LicenceTransferOut(this.licenceFileManager) { Owner = this, ShowInTaskbar = false };
          form.ShowDialog();
       }
 
       private void LicenceUpdateMenuClick(object sender, EventArgs e)
       {
-         var form = new LicenceUpdate(this.licenceFile) { Owner = this, ShowInTaskbar = false };
+         var form = new LicenceUpdate(this.licenceFileManager) { Owner = this, ShowInTaskbar = false };
          form.ShowDialog();
       }
 
@@ -343,8 +343,8 @@ namespace SybeVia.LicenceManager.Services.Forms
       private void OnServerPause()
       {
          this.IsListening = false;
-         this.licenceFile.CheckLicenceExpiry();
-         this.licenceFile.WriteFile();
+         this.licenceFileManager.CheckLicenceExpiry();
+         this.licenceFileManager.WriteFile();
       }
 
       private void OnServerStart()
@@ -357,7 +357,7 @@ namespace SybeVia.LicenceManager.Services.Forms
             }
             else
             {
-               this.licenceFile.ValidateLicenceFile();
+               this.licenceFileManager.ValidateLicenceFile();
 
                this.DisplayLicenceDetails();
                this.IsListening = true;
@@ -371,10 +371,10 @@ namespace SybeVia.LicenceManager.Services.Forms
 
       private void OnUpdateDetails()
       {
-         if (this.licenceFile.IsValid)
+         if (this.licenceFileManager.IsValid)
          {
             string updateString = string.Empty;
-            foreach (var productLicence in this.licenceFile.ProductLicences)
+            foreach (var productLicence in this.licenceFileManager.ProductLicences)
             {
                updateString += string.Format("{0}\t{1}/{2}{3}", LicenceFileManager.GetProductName(productLicence.Value.ProductNumber), productLicence.Value.ConcurrentUserCount, productLicence.Value.ConcurrentUsersAllowed, Environment.NewLine);
             }
@@ -412,7 +412,7 @@ namespace SybeVia.LicenceManager.Services.Forms
          switch (receivedData.Substring(0, 1))
          {
             case "B":
-               string features = this.licenceFile.GetLicenceFeatures(productCode);
+               string features = this.licenceFileManager.GetLicenceFeatures(productCode);
                response = string.Format("{0}{1}", "TDF", features);
                break;
 
@@ -424,18 +424,18 @@ namespace SybeVia.LicenceManager.Services.Forms
                else
                {
                   session.ProductCode = productCode;
-                  response = this.licenceFile.ValidateLicence(productCode);
+                  response = this.licenceFileManager.ValidateLicence(productCode);
 
                   if (response == "TDNOTFOUND")
                   {
-                     this.licenceFile.AddEvaluationLicence(productCode);
+                     this.licenceFileManager.AddEvaluationLicence(productCode);
                      this.DisplayLicenceDetails();
-                     response = this.licenceFile.ValidateLicence(productCode);
+                     response = this.licenceFileManager.ValidateLicence(productCode);
                   }
 
                   if (response == "TDLICOK")
                   {
-                     this.licenceFile.IncrementUserCount(productCode);
+                     this.licenceFileManager.IncrementUserCount(productCode);
                      session.CountedProductCode = productCode;
                      this.DisplayLicenceDetails();
                   }
@@ -450,7 +450,7 @@ namespace SybeVia.LicenceManager.Services.Forms
                }
                else
                {
-                  response = this.licenceFile.ValidateLicence(productCode);
+                  response = this.licenceFileManager.ValidateLicence(productCode);
                }
 
                break;

@@ -14,19 +14,19 @@ namespace SybeVia.LicenceManager.Services.Forms
     /// </summary>
     internal class LicenceExamine : Form
     {
-        private readonly LicenceFileManager _licenceFile;
+        private readonly LicenceFileManager _licenceFileManager;
         private Label labelHeader;
         private Button okButton;
 
-        public LicenceExamine(LicenceFileManager licenceFile)
+        public LicenceExamine(LicenceFileManager licenceFileManager)
         {
             // The manager is kept for AddComponents, which reads ProductLicences when the form is
             // built.
-            _licenceFile = licenceFile;
+            _licenceFileManager = licenceFileManager;
             InitializeComponent();
             // Runs after InitializeComponent because it moves okButton and resizes the form, so
             // both must already exist.
-            if (_licenceFile.IsValid) AddComponents();
+            if (_licenceFileManager.IsValid) AddComponents();
         }
 
         private void AddComponents()
@@ -111,7 +111,7 @@ namespace SybeVia.LicenceManager.Services.Forms
             // The header row plus one row per current licence, plus one more. With three current
             // licences this is 5 rows. The same IsCurrent filter builds the data rows below, so
             // the counts agree.
-            tableLayout.RowCount = _licenceFile.ProductLicences.Count(l => l.Value.IsCurrent) + 2;
+            tableLayout.RowCount = _licenceFileManager.ProductLicences.Count(l => l.Value.IsCurrent) + 2;
             // Each row is 15 px, to match the label height. For example, 5 rows give a height of
             // 75.
             tableLayout.Size = new Size(700, 15*tableLayout.RowCount);
@@ -127,7 +127,7 @@ namespace SybeVia.LicenceManager.Services.Forms
 
             // Licences that are not current are left out here and in RowCount. Changing one filter
             // without the other shifts the layout.
-            var currentLicences = _licenceFile.ProductLicences.Where(l => l.Value.IsCurrent).ToList();
+            var currentLicences = _licenceFileManager.ProductLicences.Where(l => l.Value.IsCurrent).ToList();
             var licenceList = currentLicences.ToArray();
             for (var i = 0; i < licenceList.Length; i++)
             {

@@ -17,7 +17,7 @@ namespace SybeVia.LicenceManager.Services.Forms
     /// </summary>
     internal class LicenceTransferOut : Form
     {
-        private readonly LicenceFileManager _licenceFile;
+        private readonly LicenceFileManager _licenceFileManager;
         private string _transferCode;        
         private Label callToActionLabel;
         private Button canceTransferlButton;
@@ -28,9 +28,9 @@ namespace SybeVia.LicenceManager.Services.Forms
         private Label updateCodeLabel;
         private TableLayoutPanel tableLayoutPanel;
 
-        public LicenceTransferOut(LicenceFileManager licenceFile)
+        public LicenceTransferOut(LicenceFileManager licenceFileManager)
         {
-            _licenceFile = licenceFile;
+            _licenceFileManager = licenceFileManager;
             InitializeComponent();
         }
 
@@ -50,7 +50,7 @@ namespace SybeVia.LicenceManager.Services.Forms
                 {
                     // The licences are cleared first, then the code is shown. The auth code comes
                     // from _transferCode, the text built at the last change of the reference.
-                    _licenceFile.ResetLicences();
+                    _licenceFileManager.ResetLicences();
                     MessageBox.Show(string.Format("Your authentication code is {0}. Please enter this on the destination machine when prompted.", LicenceFileManager.GenerateAuthCode(_transferCode)), Resources.TransferLicencesDialogTitle, MessageBoxButtons.OK);
                     Close();
                 }
@@ -76,7 +76,7 @@ namespace SybeVia.LicenceManager.Services.Forms
                 coreCode.AppendFormat("{0}{1}{2}", 'T', reference, 'X');
                 // Unlike the Examine dialog, this loop includes every licence, not only current
                 // ones.
-                foreach (var licence in _licenceFile.ProductLicences.Values)
+                foreach (var licence in _licenceFileManager.ProductLicences.Values)
                 {
                     coreCode.Append(licence.ProductNumber.ToString(CultureInfo.InvariantCulture));
 

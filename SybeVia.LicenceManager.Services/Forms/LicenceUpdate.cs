@@ -17,7 +17,7 @@ namespace SybeVia.LicenceManager.Services.Forms
     {
         #region Fields
 
-        private readonly LicenceFileManager _licenceFile;
+        private readonly LicenceFileManager _licenceFileManager;
         private Button buttonCancel;
         private Button buttonUpdate;
         private Label labelCallToAction;
@@ -31,9 +31,9 @@ namespace SybeVia.LicenceManager.Services.Forms
 
         #region Constructors and Destructors
 
-        public LicenceUpdate( LicenceFileManager licenceFile )
+        public LicenceUpdate( LicenceFileManager licenceFileManager )
         {
-            _licenceFile = licenceFile;
+            _licenceFileManager = licenceFileManager;
             this.InitializeComponent();
         }
 
@@ -77,14 +77,14 @@ namespace SybeVia.LicenceManager.Services.Forms
 
                 // On failure the dialog stays open so the code can be corrected, and the manager's
                 // ErrorMessage is shown.
-                if ( _licenceFile.UpdateLicence( updateCode, authenticationCode ) )
+                if ( _licenceFileManager.UpdateLicence( updateCode, authenticationCode ) )
                 {
                     MessageBox.Show( Resources.LicencesUpdatedSuccessfully );
                     this.QuitDialog();
                 }
                 else
                 {
-                    MessageBox.Show( _licenceFile.ErrorMessage );
+                    MessageBox.Show( _licenceFileManager.ErrorMessage );
                 }
             }
             else
@@ -240,7 +240,7 @@ namespace SybeVia.LicenceManager.Services.Forms
             this.LoadResourceStrings();
             // Must run after LoadResourceStrings, which overwrites this label. Appending first
             // would lose the reference code.
-            this.labelRefCode.Text = this.labelRefCode.Text + _licenceFile.ReferenceCode;
+            this.labelRefCode.Text = this.labelRefCode.Text + _licenceFileManager.ReferenceCode;
         }
 
         private void LoadResourceStrings()

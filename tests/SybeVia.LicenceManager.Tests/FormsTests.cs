@@ -23,7 +23,7 @@ namespace SybeVia.LicenceManager.Tests
                 var transfer = TestSupport.Field<ToolStripMenuItem>(control, "licenceTransferMenu");
                 Assert.False(update.Enabled || transfer.Enabled);
 
-                TestSupport.Field<LicenceFileManager>(control, "licenceFile").AddEvaluationLicence(2);
+                TestSupport.Field<LicenceFileManager>(control, "licenceFileManager").AddEvaluationLicence(2);
                 TestSupport.Invoke(control, "PauseButtonClick");
                 Assert.True(update.Enabled && transfer.Enabled);
                 Assert.True(new LicenceFileManager().ProductLicences.ContainsKey(2));
