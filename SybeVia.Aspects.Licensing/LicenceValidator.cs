@@ -45,7 +45,7 @@ namespace SybeVia.Aspects.Licensing
         /// </returns>
         public LicenceData Validate(ProductType productType)
         {
-            var licenceData = this.productManager.Products.First(p => p.Id == productType);
+            var product = this.productManager.Products.First(p => p.Id == productType);
             LicenceData result = new LicenceData();
 
             try
@@ -66,7 +66,7 @@ namespace SybeVia.Aspects.Licensing
                         else
                         {
                             var features = response.Substring("TDF".Length);
-                            result.Features = features.Select(featureCode => licenceData.Features.FirstOrDefault(f => f.Code == featureCode)).ToList();
+                            result.Features = features.Select(featureCode => product.Features.FirstOrDefault(f => f.Code == featureCode)).ToList();
                             result.ResponseCode = "TDLICOK";
                         }
                     }

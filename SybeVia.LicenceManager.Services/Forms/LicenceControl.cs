@@ -303,11 +303,11 @@ namespace SybeVia.LicenceManager.Services.Forms
 
          try
          {
-            int iRx = socketData.CurrentSocket.EndReceive(asyncResult);
-            var chars = new char[iRx + 1];
+            int bytesReceived = socketData.CurrentSocket.EndReceive(asyncResult);
+            var chars = new char[bytesReceived + 1];
 
             System.Text.Decoder characterDecoder = Encoding.UTF8.GetDecoder();
-            characterDecoder.GetChars(socketData.DataBuffer, 0, iRx, chars, 0);
+            characterDecoder.GetChars(socketData.DataBuffer, 0, bytesReceived, chars, 0);
             string receivedData = HelperMethods.TruncateAtNull(new string(chars));
 
             if (string.IsNullOrEmpty(receivedData))
@@ -591,8 +591,8 @@ namespace SybeVia.LicenceManager.Services.Forms
                this.workerCallBack = this.OnDataReceived;
             }
 
-            var theSocPkt = new SocketPacket(socket, clientNumber);
-            socket.BeginReceive(theSocPkt.DataBuffer, 0, theSocPkt.DataBuffer.Length, SocketFlags.None, this.workerCallBack, theSocPkt);
+            var socketPacket = new SocketPacket(socket, clientNumber);
+            socket.BeginReceive(socketPacket.DataBuffer, 0, socketPacket.DataBuffer.Length, SocketFlags.None, this.workerCallBack, socketPacket);
          }
          catch (SocketException exception)
          {

@@ -20,7 +20,7 @@ namespace SybeVia.LicenceManager.Services.Forms
         private readonly LicenceFileManager _licenceFileManager;
         private string _transferCode;        
         private Label callToActionLabel;
-        private Button canceTransferlButton;
+        private Button cancelTransferButton;
         private Button confirmButton;
         private Button copyToClipboardButton;
         private Label destinationRefLabel;
@@ -132,7 +132,7 @@ namespace SybeVia.LicenceManager.Services.Forms
             updateCodeLabel.Text = Resources.TransferCodeLabel;
             copyToClipboardButton.Text = Resources.CopyToClipboardButton;
             confirmButton.Text = Resources.ConfirmButton;
-            canceTransferlButton.Text = Resources.CancelButton;
+            cancelTransferButton.Text = Resources.CancelButton;
         }
 
         protected override void Dispose(bool disposing)
@@ -154,7 +154,7 @@ namespace SybeVia.LicenceManager.Services.Forms
             updateCodeLabel = new Label();
             copyToClipboardButton = new Button();
             confirmButton = new Button();
-            canceTransferlButton = new Button();
+            cancelTransferButton = new Button();
             tableLayoutPanel = new TableLayoutPanel();
             tableLayoutPanel.SuspendLayout();
             SuspendLayout();
@@ -227,18 +227,18 @@ namespace SybeVia.LicenceManager.Services.Forms
             confirmButton.UseVisualStyleBackColor = true;
             confirmButton.Click += ConfirmButtonClick;
             // 
-            // CanceTransferlButton
+            // CancelTransferButton
             // 
-            canceTransferlButton.AutoSize = true;
-            canceTransferlButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            canceTransferlButton.Location = new System.Drawing.Point(302, 227);
-            canceTransferlButton.MinimumSize = new System.Drawing.Size(87, 27);
-            canceTransferlButton.Name = "CanceTransferlButton";
-            canceTransferlButton.Size = new System.Drawing.Size(87, 27);
-            canceTransferlButton.TabIndex = 3;
-            canceTransferlButton.Text = "Cancel";
-            canceTransferlButton.UseVisualStyleBackColor = true;
-            canceTransferlButton.Click += CancelTransferButtonClick;
+            cancelTransferButton.AutoSize = true;
+            cancelTransferButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            cancelTransferButton.Location = new System.Drawing.Point(302, 227);
+            cancelTransferButton.MinimumSize = new System.Drawing.Size(87, 27);
+            cancelTransferButton.Name = "CancelTransferButton";
+            cancelTransferButton.Size = new System.Drawing.Size(87, 27);
+            cancelTransferButton.TabIndex = 3;
+            cancelTransferButton.Text = "Cancel";
+            cancelTransferButton.UseVisualStyleBackColor = true;
+            cancelTransferButton.Click += CancelTransferButtonClick;
             // 
             // TableLayoutPanel
             // 
@@ -266,7 +266,7 @@ namespace SybeVia.LicenceManager.Services.Forms
             ClientSize = new System.Drawing.Size(409, 269);
             ControlBox = false;
             Controls.Add(tableLayoutPanel);
-            Controls.Add(canceTransferlButton);
+            Controls.Add(cancelTransferButton);
             Controls.Add(confirmButton);
             Controls.Add(copyToClipboardButton);
             Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte) (0)));

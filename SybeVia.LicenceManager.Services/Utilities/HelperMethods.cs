@@ -30,12 +30,12 @@ namespace SybeVia.LicenceManager.Services.Utilities
         {
             if ( (!string.IsNullOrEmpty( input )) )
             {
-                var aChar = Convert.ToChar( 0 );
-                var ix = input.IndexOf( aChar );
+                var delimiter = Convert.ToChar( 0 );
+                var endIndex = input.IndexOf( delimiter );
 
-                if ( (ix != -1) )
+                if ( (endIndex != -1) )
                 {
-                    return input.Substring( 0, ix );
+                    return input.Substring( 0, endIndex );
                 }
             }
 
