@@ -53,8 +53,7 @@ namespace SybeVia.Aspects.Configuration.BaseClasses
             if (errorIfMissing && !Keys.Contains(key))
                 throw new Exception("Missing configuration key");
 
-            var result = encrypted ? cryptoLib.Value.Decrypt(AppSettings[key]) : AppSettings[key];
-            return result;
+            return encrypted ? cryptoLib.Value.Decrypt(AppSettings[key]) : AppSettings[key];
         }
     }
 }

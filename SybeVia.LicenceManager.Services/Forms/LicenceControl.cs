@@ -329,9 +329,8 @@ namespace SybeVia.LicenceManager.Services.Forms
          }
          catch (SocketException exception)
          {
-            if (exception.ErrorCode == 10054)
+            if (exception.SocketErrorCode == SocketError.ConnectionReset)
             {
-               // 10054 -> Connection reset by peer.
                this.DisconnectClient(socketData.ClientNumber);
             }
          }

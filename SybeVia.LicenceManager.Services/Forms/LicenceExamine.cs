@@ -127,8 +127,7 @@ namespace SybeVia.LicenceManager.Services.Forms
 
             // Licences that are not current are left out here and in RowCount. Changing one filter
             // without the other shifts the layout.
-            var currentLicences = _licenceFileManager.ProductLicences.Where(l => l.Value.IsCurrent).ToList();
-            var licenceList = currentLicences.ToArray();
+            var licenceList = _licenceFileManager.ProductLicences.Where(l => l.Value.IsCurrent).ToArray();
             for (var i = 0; i < licenceList.Length; i++)
             {
                 var product = licenceList[i];
